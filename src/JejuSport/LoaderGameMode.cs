@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Quarara.JejuSport
+{
+    public class LoaderGameMode : GameModeBase
+    {
+    }
+}

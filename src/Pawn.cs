@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Quarara
+{
+    /// <summary>
+    /// Component with no members, holding no state or behaviour.
+    /// </summary>
+    public class Pawn : MonoBehaviour
+    {
+    }
+}
