@@ -404,7 +404,7 @@ namespace Quarara.JejuSport
             transform.position = sitting.position;
             transform.rotation = sitting.rotation;
             _animator.SetBool(_animIDSitting, true);
-            GameModeBase.Instance.SceneUI.Get<GameplayView>().SetActiveZoomButton(true);
+            GameModeBase.Instance.SceneUI.Get<Quarara.LanlenixDay.UI.GameplayView>().SetActiveZoomButton(true);
             Cursor.lockState = CursorLockMode.Confined;
 
             // Resets the follow target so the seated camera starts from a neutral view.
@@ -416,7 +416,7 @@ namespace Quarara.JejuSport
         public void StandUp()
         {
             _animator.SetBool(_animIDSitting, false);
-            GameModeBase.Instance.SceneUI.Get<GameplayView>().SetActiveZoomButton(false);
+            GameModeBase.Instance.SceneUI.Get<Quarara.LanlenixDay.UI.GameplayView>().SetActiveZoomButton(false);
             Cursor.lockState = CursorLockMode.Locked;
 
             _sittingCamera.SetActive(false);
@@ -467,7 +467,7 @@ namespace Quarara.JejuSport
                     {
                         switch (interactable.GetInteractionType())
                         {
-                            case InteractableType.JustSelect:
+                            case InteractionType.RaycastHit:
                                 interactable.OnSelect(this);
                                 break;
                         }

@@ -192,7 +192,7 @@ namespace Quarara.LanlenixDay.UI
             // in OnOpen.
             _lanlenixGameMode.ReceivedChat += (PhotonView view, string msg) => {
                 var color = view.IsMine ? TextColorMe : TextColorOther;
-                _chatText.text += string.Format("\n<color {0}>{1} : {2}</color>", color, EscapeRichText(view.Owner.NickName), EscapeRichText(msg));
+                _chatText.text += string.Format("\n<color={0}>{1} : {2}</color>", color, EscapeRichText(view.Owner.NickName), EscapeRichText(msg));
                 StartCoroutine(UpdateChatScrollRect());
                 // Starts from 0.7 alpha and hides after 3 s, but only outside UI mode and when no
                 // fade is pending.
