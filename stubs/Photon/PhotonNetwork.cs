@@ -119,7 +119,7 @@ namespace Photon.Pun
             return true;
         }
 
-        public static bool LeaveRoom(bool becomeInactive = true)
+        public static bool LeaveRoom()
         {
             if (!InRoom)
             {

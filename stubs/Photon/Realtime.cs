@@ -58,7 +58,7 @@ namespace Photon.Realtime
     {
         public string Name { get; }
         public byte MaxPlayers { get; }
-        public bool IsOpen { get; set; }
+        public bool IsOpen { get; }
         public Hashtable CustomProperties { get; } = new Hashtable();
         public int PlayerCount => Players.Count;
 

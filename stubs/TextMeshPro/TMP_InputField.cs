@@ -19,7 +19,7 @@ namespace TMPro
         public SelectionEvent onSelect = new SelectionEvent();
         public SubmitEvent onSubmit = new SubmitEvent();
 
-        // The frame of the last ActivateInputField, so the Enter that opened the field does not also submit it.
+        // The frame in which ActivateInputField selected the field, so the Enter that opened it does not also submit it.
         int _activatedFrame = -1;
 
         public string text
@@ -40,8 +40,9 @@ namespace TMPro
             var eventSystem = EventSystem.current;
             if (eventSystem == null)
                 return;
-            if (eventSystem.currentSelectedGameObject != gameObject)
-                eventSystem.SetSelectedGameObject(gameObject);
+            if (eventSystem.currentSelectedGameObject == gameObject)
+                return;
+            eventSystem.SetSelectedGameObject(gameObject);
             _activatedFrame = Time.frameCount;
         }
 

@@ -138,6 +138,7 @@ namespace UnityEngine
             public float Length, Timer;
             public bool Active;
             public StateMachineBehaviour[] Behaviours;
+            public override string ToString() => Active ? Name + " (active)" : Name;
         }
 
         public static int StringToHash(string name)
