@@ -41,8 +41,16 @@ namespace Example
             Scenes.Register();
             string first = args.Length > 0 ? args[0] : Scenes.Title;
             if (first == "Loading")
+            {
+                // The loading scene comes over the title, as a game loads it additively.
                 LoadingScene.NextSceneName = args.Length > 1 ? args[1] : "CharacterScene";
-            SceneManager.LoadScene(first);
+                SceneManager.LoadScene(Scenes.Title);
+                SceneManager.LoadScene(first, LoadSceneMode.Additive);
+            }
+            else
+            {
+                SceneManager.LoadScene(first);
+            }
             Host.Frame();
         }
 
@@ -136,7 +144,8 @@ namespace Example
 
         public static string Show()
         {
-            var text = new StringBuilder();
+            var selected = EventSystem.current?.currentSelectedGameObject;
+            var text = new StringBuilder($"cursor {Cursor.lockState}, selected {(selected != null ? selected.name : "none")}\n");
             foreach (var scene in Host.LoadedScenes)
             {
                 text.AppendLine($"[{scene.name}]");

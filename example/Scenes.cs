@@ -172,7 +172,7 @@ namespace Example
         {
             Common();
             GameInstance<LanlenixGameInstance>(Obj("GameInstance"));
-            var start = Obj("StartPoint");
+            var start = Obj("StartPoint", position: new Vector3(3, 0, -5));
             var ui = Obj("LanlenixUI").Add<LanlenixUI>();
             NicknameView(ui.gameObject);
             CharacterSelectView<LanlenixCharacterSelectView>(ui.gameObject);
@@ -189,8 +189,9 @@ namespace Example
             View<HelpView>(ui.gameObject);
             Obj("GameMode").Add<LanlenixGameMode>().Set("_selfInitialize", true).Set("_sceneUI", ui)
                 .Set("_defaultPawnPrefab", Host.Prefab("Player")).Set("_startPoint", start.transform);
+            // Walking straight ahead from the start passes the broken chair, then reaches the good one.
+            Chair("BrokenChair", new Vector3(3, 0, -1), unavailable: true);
             Chair("Chair", new Vector3(3, 0, 3), unavailable: false);
-            Chair("BrokenChair", new Vector3(-3, 0, 3), unavailable: true);
             var npc = Obj("SittingNPC", position: new Vector3(0, 0, 6));
             npc.Add<Animator>().AddState("Sitting", a => a.GetBool("Sitting"), 0);
             npc.Add<SittingNPC>();
@@ -199,7 +200,7 @@ namespace Example
         static void Chair(string name, Vector3 position, bool unavailable)
         {
             var chair = Obj(name, position: position);
-            Box(chair, new Vector3(0, 1, 0), new Vector3(2, 2, 2), true);
+            Box(chair, new Vector3(0, 1, 0), new Vector3(3, 2, 3), true);
             var pivot = Obj("Prompt", chair, position: new Vector3(0, 2, 0));
             var canvas = Obj("PromptCanvas", pivot).Add<Canvas>();
             Text("PromptText", canvas.gameObject, "F : 앉기");
