@@ -205,7 +205,7 @@ namespace Example
             var canvas = Obj("PromptCanvas", pivot).Add<Canvas>();
             Text("PromptText", canvas.gameObject, "F : 앉기");
             chair.Add<ChairTrigger>().Set("Unavailable", unavailable).Set("_hudPivot", pivot.transform)
-                .Set("_playerPosition", Obj("Seat", chair, position: new Vector3(0, 0.5f, 0)).transform)
+                .Set("_playerPosition", Obj("Seat", chair).transform)
                 .Set("_Canvas", canvas);
         }
 

@@ -275,8 +275,9 @@ namespace UnityEngine
             }
         }
 
-        static IEnumerable<Component> LiveComponents() =>
-            Objects.ToList().Where(o => o.activeInHierarchy).SelectMany(o => o.Components.ToList());
+        // Taken before a pass, so an object switched on during the pass waits for the next frame.
+        static List<Component> LiveComponents() =>
+            Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.Components).ToList();
 
         /// <summary>Sends a message to every active and enabled component, as the engine does for OnApplicationFocus.</summary>
         public static void Broadcast(string message, params object[] args)
