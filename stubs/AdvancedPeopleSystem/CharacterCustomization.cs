@@ -31,8 +31,6 @@ namespace AdvancedPeopleSystem
 
         internal void Apply(CharacterCustomizationSetup setup)
         {
-            if (string.IsNullOrEmpty(_settingsName))
-                _settingsName = setup.settingsName ?? "";
             if (setup.elements != null)
                 foreach (var pair in setup.elements)
                     _elements[pair.Key] = pair.Value;
