@@ -365,6 +365,8 @@ namespace Tests
             Assert.Null(scene.GetComponent<SceneLoader>(true));
             Assert.Equal(new[] { false, false, true, true }, new[] { null, "", " ", "a" }.Select(s => s.HasValue()));
             Assert.Equal(new[] { 0, 0, 2 }, new[] { null, new int[0], new[] { 1, 2 } }.Select(l => l.SafeCount()));
+            var fader = new GameObject("Fader").AddComponent<UIFader>();
+            Assert.Same(fader.GetComponent<CanvasGroup>(), fader.CanvasGroup);
         }
     }
 }
