@@ -161,7 +161,5 @@ namespace UnityEngine
             if (routine != null)
                 routine.Done = true;
         }
-
-        public void StopAllCoroutines() => Host.StopCoroutines(this);
     }
 }

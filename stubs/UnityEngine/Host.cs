@@ -37,7 +37,6 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) => _sceneBuilders[name] = build;
         public static void RegisterPrefab(string name, Action<GameObject> build) => _prefabBuilders[name] = build;
-        internal static bool HasScene(string name) => _sceneBuilders.ContainsKey(name);
 
         public static void AddLayer(int index, string name) => LayerMask.Names[index] = name;
 
@@ -280,7 +279,7 @@ namespace UnityEngine
             Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.Components).ToList();
 
         /// <summary>Sends a message to every active and enabled component, as the engine does for OnApplicationFocus.</summary>
-        public static void Broadcast(string message, params object[] args)
+        static void Broadcast(string message, params object[] args)
         {
             foreach (var c in LiveComponents())
                 if (c.IsEnabled && c.Awoken && !c.Destroyed)
@@ -532,6 +531,5 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public float progress => isDone ? 1 : 0;
     }
 }

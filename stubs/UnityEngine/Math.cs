@@ -82,8 +82,6 @@ namespace UnityEngine
             return Axis(y, 1) * Axis(x, 0) * Axis(z, 2);
         }
 
-        public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
-
         public Vector3 eulerAngles
         {
             get
@@ -202,6 +200,5 @@ namespace UnityEngine
     {
         static System.Random _random = new System.Random();
         public static float Range(float min, float max) => min + (float)_random.NextDouble() * (max - min);
-        public static int Range(int min, int max) => _random.Next(min, max);
     }
 }

@@ -67,10 +67,9 @@ namespace UnityEngine.Video
         public double time { get; set; }
         public bool isPlaying { get; private set; }
         public VideoAudioOutputMode audioOutputMode { get; set; }
-        public AudioSource TargetAudioSource { get; private set; }
 
         public void EnableAudioTrack(ushort trackIndex, bool enabled) { }
-        public void SetTargetAudioSource(ushort trackIndex, AudioSource source) => TargetAudioSource = source;
+        public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { }
 
         public void Play()
         {

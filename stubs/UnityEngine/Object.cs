@@ -14,8 +14,6 @@ namespace UnityEngine
 
         public virtual string name { get => _name; set => _name = value; }
 
-        public int GetInstanceID() => _id;
-
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = a is null || a.Destroyed, bNull = b is null || b.Destroyed;

@@ -70,7 +70,6 @@ namespace UnityEngine
         }
 
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 point) => position + rotation * Vector3.Scale(lossyScale, point);
 
@@ -85,7 +84,5 @@ namespace UnityEngine
         {
             rotation = Quaternion.LookRotation(worldPosition - position, worldUp);
         }
-
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
     }
 }
