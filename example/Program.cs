@@ -83,8 +83,8 @@ namespace Example
                     var field = EventSystem.current?.currentSelectedGameObject?.GetComponent<TMP_InputField>();
                     if (field == null)
                         Console.WriteLine("type: no input field is selected");
-                    foreach (var ch in arg)
-                        if (field != null)
+                    else
+                        foreach (var ch in arg)
                             field.text += ch;
                     Host.Frame();
                     break;
