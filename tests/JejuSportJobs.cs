@@ -265,12 +265,17 @@ namespace Tests
             Assert.False(board.enabled);
             Do("down w");
             Until(() => Active("ToastMessageView"));
-            Do("up w");
+            // Alt and its release start a chat fade that runs while the toast fades.
+            Do("up w", "down alt", "up alt");
             Assert.True(board.enabled && C<Outline>("Billboard").enabled);
             Assert.Equal("전체 화면으로 보시려면 ‘F’키를\n누르거나 마우스를 클릭해주세요", Text("Message"));
             Do("wait 2.9");
             Assert.Equal(1, Alpha("ToastMessageView"));
-            Do("wait 1.7");
+            // Alt again stops the chat fade only: the toast goes on fading.
+            Do("wait 0.5", "down alt", "up alt");
+            Assert.True(Active("ToastMessageView"));
+            Assert.InRange(Alpha("ToastMessageView"), 0.5f, 0.8f);
+            Do("wait 1.2");
             Assert.False(Active("ToastMessageView"));
             Do("press f");
             Assert.True(Active("BillboardCamera") && Pc.UIMode && !Active("GameplayView"));

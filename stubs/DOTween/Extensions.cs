@@ -20,6 +20,13 @@ namespace DG.Tweening
                 t.onComplete = action;
             return t;
         }
+
+        public static T SetId<T>(this T t, object objectId) where T : Tween
+        {
+            if (t != null)
+                t.id = objectId;
+            return t;
+        }
     }
 
     public static class TweenExtensions

@@ -10,7 +10,8 @@ namespace DG.Tweening
 
     public abstract class Tween
     {
-        public int intId;
+        // -999 until an int id is set: a kill by -999 hits every tween that has none.
+        public int intId = -999;
         public object id;
         public object target;
         public TweenCallback onComplete;
@@ -70,7 +71,6 @@ namespace DG.Tweening
     public static class DOTween
     {
         static readonly List<(Tween tween, int frame)> _tweens = new List<(Tween, int)>();
-        static int _lastIntId;
         static TweenRunner _runner;
 
         static DOTween()
@@ -81,7 +81,6 @@ namespace DG.Tweening
         static void Clear()
         {
             _tweens.Clear();
-            _lastIntId = 0;
             _runner = null;
         }
 
@@ -106,7 +105,6 @@ namespace DG.Tweening
 
         internal static T Add<T>(T tween) where T : Tween
         {
-            tween.intId = ++_lastIntId;
             _tweens.Add((tween, Time.frameCount));
             if (_runner == null)
             {

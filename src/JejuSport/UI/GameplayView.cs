@@ -71,8 +71,8 @@ namespace Quarara.JejuSport.UI
         private float _latestInputTime;
         private Coroutine _chatCoroutine;
         /// <summary>
-        /// DOTween int id of the running fade, kept so StopChatCoroutine can kill it; null when no
-        /// fade tween is running.
+        /// DOTween id of the running fade (this view), kept so StopChatCoroutine can kill it; null
+        /// when no fade tween is running.
         /// </summary>
         private object _tweenID;
 
@@ -112,8 +112,8 @@ namespace Quarara.JejuSport.UI
         {
             _chatCanvasGroup.alpha = initAlpha;
             yield return new WaitForSeconds(delay);
-            var tweener = _chatCanvasGroup.DOFade(0.0f, duration);
-            _tweenID = tweener.intId;
+            var tweener = _chatCanvasGroup.DOFade(0.0f, duration).SetId(this);
+            _tweenID = tweener.id;
             // Clears both handles when done, so ReceivedChat sees no fade running and may start a
             // new one.
             yield return tweener.WaitForCompletion();

@@ -105,8 +105,8 @@ namespace Quarara.LanlenixDay.UI
         {
             _chatCanvasGroup.alpha = initAlpha;
             yield return new WaitForSeconds(delay);
-            var tweener = _chatCanvasGroup.DOFade(0, duration);
-            _tweenID = tweener.intId;
+            var tweener = _chatCanvasGroup.DOFade(0, duration).SetId(this);
+            _tweenID = tweener.id;
             yield return tweener.WaitForCompletion();
             // Clearing both marks the fade finished, so the next received message may start a new
             // one.
