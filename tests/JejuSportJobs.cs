@@ -364,7 +364,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J19_LoadingSceneUnloadsTheRestThenLoadsTheNext()
+        public void J19_LoadingSceneUnloadsTheRestLoadsTheNextAndFadesOut()
         {
             Start("", "Loading", "CharacterScene");
             Do("wait 0.5");
@@ -372,7 +372,11 @@ namespace Tests
             Do("wait 1");
             Assert.Equal(new[] { "Loading" }, LoadedScenes);
             Do("wait 2");
-            Assert.Equal(new[] { "CharacterScene" }, LoadedScenes);
+            Assert.Equal(new[] { "Loading", "CharacterScene" }, LoadedScenes);
+            Assert.False(LoadingScene.IsFinish);
+            Do("wait 1");
+            Assert.Equal(0, Alpha("LoadingScene"));
+            Assert.True(LoadingScene.IsFinish);
         }
 
         static string[] LoadedScenes => Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();

@@ -56,7 +56,8 @@ namespace Quarara.JejuSport
             }
             yield return new WaitForSeconds(1);
 
-            var loadSceneOp = SceneManager.LoadSceneAsync(NextSceneName);
+            // Additive, so this scene and its coroutine stay to fade out and set IsFinish.
+            var loadSceneOp = SceneManager.LoadSceneAsync(NextSceneName, LoadSceneMode.Additive);
             Debug.Log("allowSceneActivation : " + loadSceneOp.allowSceneActivation.ToString());
 
             yield return loadSceneOp;
