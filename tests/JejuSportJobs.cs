@@ -303,7 +303,7 @@ namespace Tests
         public void J15_ScheduledStreamShowsInTheWebView()
         {
             var now = DateTime.Now;
-            ToStadium(Serve($"{now.AddHours(-1):s}\n{now.AddHours(1):s}\nhttps://stream.example/live"));
+            ToStadium(Serve($"{now.AddHours(-1):s}\r\n{now.AddHours(1):s}\r\nhttps://stream.example/live\r\n"));
             var video = C<VideoPlayer>("Screen");
             Until(() => Active("WebView") || video.isPlaying);
             Assert.True(Active("WebView"));

@@ -65,7 +65,7 @@ namespace Quarara.JejuSport
         /// </summary>
         IEnumerator GetStreamingData()
         {
-            UnityWebRequest www = UnityWebRequest.Get(_streamingUrl);
+            using UnityWebRequest www = UnityWebRequest.Get(_streamingUrl);
             yield return www.SendWebRequest();
             
             if(www.result != UnityWebRequest.Result.Success)
@@ -80,16 +80,13 @@ namespace Quarara.JejuSport
                 if (string.IsNullOrEmpty(downloadText) == false)
                 {
                     Debug.Log($"download text : {downloadText}");
-                    // Splits on the platform newline, so text using a different line ending may
-                    // arrive as one line and fail the three-line check.
-                    var lineTexts = downloadText.Split(System.Environment.NewLine, System.StringSplitOptions.RemoveEmptyEntries);
-                    if (lineTexts.Length >= 3)
+                    // Splits on both CR and LF, so any line ending gives the same lines.
+                    var lineTexts = downloadText.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+                    // Dates follow the current culture; text that does not parse leaves the videos on.
+                    if (lineTexts.Length >= 3
+                        && System.DateTime.TryParse(lineTexts[0], out System.DateTime startDate)
+                        && System.DateTime.TryParse(lineTexts[1], out System.DateTime endDate))
                     {
-                        // DateTime.Parse follows the current culture and throws on malformed text,
-                        // which ends this coroutine before either player starts.
-                        System.DateTime startDate = System.DateTime.Parse(lineTexts[0]);
-                        System.DateTime endDate = System.DateTime.Parse(lineTexts[1]);
-
                         if (startDate <= System.DateTime.Now && endDate >= System.DateTime.Now)
                         {
                             isActivate = true;
@@ -184,7 +181,8 @@ namespace Quarara.JejuSport
                 _interactableCollider.enabled = false;
             }
 
-            _activationOutline.enabled = false;
+            if (!(_activationOutline is null))
+                _activationOutline.enabled = false;
         }
 
         private void Start()

@@ -102,7 +102,7 @@ namespace UnityEngine.Networking
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     /// <summary>A GET done for real over HTTP.</summary>
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
@@ -112,6 +112,9 @@ namespace UnityEngine.Networking
         UnityWebRequest(string url) { _url = url; }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
+
+        // The shared HttpClient holds the connections, so a request has nothing of its own to release.
+        public void Dispose() { }
 
         public Result result { get; private set; }
         public string error { get; private set; }
