@@ -70,11 +70,21 @@ namespace Tests
             Assert.Equal("<color=#ff2222>11</color>:10", Text("Length"));
             Assert.Equal(new[] { true, false }, states);
             Assert.False(apply.interactable || widget.IsCompleted);
-            widget.InitText("철수");
+        }
+
+        [Fact]
+        public void NicknameViewRenamesOnlyToAChangedName()
+        {
+            ToCharacterScene();
+            Nickname();
+            // Renaming: the field holds the nickname already, and apply waits for a change to it.
+            GameModeBase.Instance.SceneUI.Open<NicknameView>();
+            Assert.Equal("닉네임 변경", Text("Title"));
+            Assert.True(Active("TwoButton") && !Active("OneButton"));
             Assert.Equal("철수", C<TMP_InputField>("NicknameField").text);
-            Assert.False(widget.IsCompleted);
-            Do("type a");
-            Assert.True(widget.IsCompleted);
+            Assert.False(C<InputWidget>("NicknameInput").IsCompleted || C<Button>("Apply").interactable);
+            Do("click NicknameField", "type a", "click Apply");
+            Assert.Equal("철수a", Instance.Nickname);
         }
 
         [Fact]
@@ -232,6 +242,10 @@ namespace Tests
                 clips.Add(video.clip.name);
             }
             Assert.Equal(new[] { "promo_1", "promo_2", "promo_1", "promo_1" }, clips);
+            // Played again, it restarts and still moves on one clip per clip end.
+            C<SequenceVideoPlayer>("Screen").Play();
+            Do("wait 5.1");
+            Assert.Equal("promo_2", video.clip.name);
         }
 
         [Theory]

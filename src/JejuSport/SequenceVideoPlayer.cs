@@ -24,20 +24,22 @@ namespace Quarara.JejuSport
             if (_videoClips.Length > 0)
             {
                 _videoPlayer.clip = _videoClips[_playIndex];
-                // Each call to Play adds another handler, so calling it twice advances the index
-                // twice per clip end.
-                _videoPlayer.loopPointReached += (player) =>
-                {
-                    _playIndex++;
-                    if (_playIndex >= _videoClips.Length)
-                    {
-                        _playIndex = 0;
-                    }
-
-                    _videoPlayer.clip = _videoClips[_playIndex];
-                };
+                // Removed first, so calling Play again still advances the index once per clip end.
+                _videoPlayer.loopPointReached -= OnLoopPointReached;
+                _videoPlayer.loopPointReached += OnLoopPointReached;
             }
             _videoPlayer.Play();
+        }
+
+        void OnLoopPointReached(VideoPlayer player)
+        {
+            _playIndex++;
+            if (_playIndex >= _videoClips.Length)
+            {
+                _playIndex = 0;
+            }
+
+            _videoPlayer.clip = _videoClips[_playIndex];
         }
 
         void Awake()

@@ -50,6 +50,8 @@ namespace Quarara.JejuSport.UI
         {
             _initText = newText;
             _inputField.text = newText;
+            // The field may already hold newText and raise no change, so the state is taken here.
+            _isCompleted = IsCompleted;
 
             UpdateLength();
         }
@@ -63,14 +65,12 @@ namespace Quarara.JejuSport.UI
         }
 
         /// <summary>
-        /// Raises OnStateChanged only when the length check flips, not on every keystroke; this
-        /// check does not compare against the initial text.
+        /// Raises OnStateChanged only when IsCompleted flips, not on every keystroke.
         /// </summary>
         private void OnValueChangedInput(string text)
         {
-            var len = text.Length;
             var lastState = _isCompleted;
-            _isCompleted = (len >= _minLength && len <= _maxLength);
+            _isCompleted = IsCompleted;
 
             if (lastState != _isCompleted)
             {
