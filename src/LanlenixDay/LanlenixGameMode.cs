@@ -64,7 +64,7 @@ namespace Quarara.LanlenixDay
                 };
                 view.HasClosed += () =>
                 {
-                    SceneUI.Open<CharacterSelectView>();
+                    SceneUI.Open<LanlenixCharacterSelectView>();
                 };
             }
         }
