@@ -552,6 +552,10 @@ namespace Quarara.JejuSport
 
         private void OnTriggerEnter(Collider other)
         {
+            // Trigger messages reach disabled remote copies too; only the local avatar interacts.
+            if (!_photonView.IsMine)
+                return;
+
             // While an object is held, new triggers do not replace the current interaction target.
             if (_selectedInteractionTarget != null)
                 return;
@@ -570,6 +574,9 @@ namespace Quarara.JejuSport
 
         private void OnTriggerExit(Collider other)
         {
+            if (!_photonView.IsMine)
+                return;
+
             IInteractable interactable = other.transform.GetComponent<IInteractable>();
             if (interactable != null)
             {
