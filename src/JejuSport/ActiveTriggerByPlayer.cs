@@ -36,10 +36,10 @@ namespace Quarara.JejuSport
 
         protected virtual void Update()
         {
-            if (_controller is null)
+            if (_controller == null)
             {
-                // The player may spawn after this object, so the lookup retries every frame until
-                // it is found.
+                // The player may spawn after this object, or be destroyed, so the lookup retries
+                // every frame until one is found.
                 _controller = PlayerController.Instance;
                 return;
             }

@@ -46,7 +46,7 @@ namespace Quarara.JejuSport
 
             // Networked spawn by prefab name, so the prefab must be loadable by Photon under that
             // name.
-            PhotonNetwork.Instantiate(_defaultPawnPrefab.name, startPos, _startPoint.rotation).GetComponent<Pawn>();
+            _playerController = PhotonNetwork.Instantiate(_defaultPawnPrefab.name, startPos, _startPoint.rotation).GetComponent<JejuPlayerController>();
         }
 
         protected override IEnumerator OnActivate()
