@@ -30,7 +30,7 @@ namespace Quarara.JejuSport
             // do not open the prompt.
             if (other.gameObject.tag == "Player" && other.gameObject == PlayerController.Instance.gameObject)
             {
-                var ui = (GameModeBase.Instance as MultiplayGameMode).SceneUI.Get<PortalView>();
+                var ui = GameModeBase.Instance.SceneUI.Get<PortalView>();
                 ui.SetPortalTrigger(this);
                 ui.Open();
             }
