@@ -44,7 +44,7 @@ namespace Quarara.JejuSport
                 return;
             }
 
-            float distance = Vector3.Distance(_positon, _controller.gameObject.transform.position);
+            float distance = Vector3.Distance(_positon, _controller.transform.position);
             if (!(_interactableCollider is null))
             {
                 if (_interactableCollider.enabled)

@@ -202,8 +202,7 @@ namespace Quarara.JejuSport
             if (_playerController == null) return;
 
             float distance = Vector3.Distance(_billboardPosition, _playerController.transform.position);
-            bool bActivate = IsActivated();
-            if (bActivate)
+            if (IsActivated())
             {
                 if (distance > _detactionRange)
                 {

@@ -439,7 +439,7 @@ namespace Quarara.JejuSport
             _characterController = GetComponent<CharacterController>();
             AssignAnimationIDs();
 
-            _virtualCamera.gameObject.SetActive(true);
+            _virtualCamera.SetActive(true);
 
             _mouse = Mouse.current;
             _keyboard = Keyboard.current;            

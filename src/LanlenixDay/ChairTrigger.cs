@@ -91,7 +91,7 @@ public class ChairTrigger : MonoBehaviour, IInteractable
         // Turns the prompt to face the camera's direction, using the camera's up so it stays
         // upright on screen.
         if (_Canvas.gameObject.activeInHierarchy)
-            _hudPivot.transform.LookAt(_hudPivot.transform.position
+            _hudPivot.LookAt(_hudPivot.position
                 + _mainCamera.rotation * Vector3.forward, _mainCamera.rotation * Vector3.up);
     }
 }
