@@ -11,7 +11,7 @@ namespace Quarara.JejuSport
         [SerializeField] private float _detactionRange;
         [SerializeField] private Collider _interactableCollider;
         private PlayerController _controller;
-        private Vector3 _positon; 
+        private Vector3 _position; 
 
         public bool IsActivated()
         {
@@ -22,7 +22,7 @@ namespace Quarara.JejuSport
         {
             // Position is cached once, so moving this object later does not move the detection
             // center.
-            _positon = this.transform.position;
+            _position = this.transform.position;
             
             if (_interactableCollider is null)
             {
@@ -44,7 +44,7 @@ namespace Quarara.JejuSport
                 return;
             }
 
-            float distance = Vector3.Distance(_positon, _controller.transform.position);
+            float distance = Vector3.Distance(_position, _controller.transform.position);
             if (!(_interactableCollider is null))
             {
                 if (_interactableCollider.enabled)

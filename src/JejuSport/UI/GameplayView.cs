@@ -98,10 +98,10 @@ namespace Quarara.JejuSport.UI
         /// <summary>
         /// Cancels any pending wait or fade first, so only one fade ever drives the chat alpha.
         /// </summary>
-        private void StartFadeOutChat(float initAlpha, float delay, float duratio)
+        private void StartFadeOutChat(float initAlpha, float delay, float duration)
         {
             StopChatCoroutine();
-            _chatCoroutine = StartCoroutine(FadeOutChat(initAlpha, delay, duratio));
+            _chatCoroutine = StartCoroutine(FadeOutChat(initAlpha, delay, duration));
         }
 
         /// <summary>

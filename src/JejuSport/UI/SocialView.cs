@@ -61,10 +61,10 @@ namespace Quarara.JejuSport.UI
         /// Always cancels the previous fade first, so only one fade runs and the latest timing
         /// wins.
         /// </summary>
-        void StartFadeOutChat(float initAlpha, float delay, float duratio)
+        void StartFadeOutChat(float initAlpha, float delay, float duration)
         {
             StopChatCoroutine();
-            _chatCoroutine = StartCoroutine(FadeOutChat(initAlpha, delay, duratio));
+            _chatCoroutine = StartCoroutine(FadeOutChat(initAlpha, delay, duration));
         }
 
         /// <summary>
