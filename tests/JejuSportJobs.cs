@@ -17,7 +17,7 @@ namespace Tests
     public class JejuSportJobs : Drive
     {
         [Fact]
-        public void J01_TitleFadesInThenEnterLoadsCharacterScene()
+        public void TitleFadesInThenEnterLoadsCharacterScene()
         {
             Start();
             Assert.True(Alpha("TitleView") < 0.05f);
@@ -31,7 +31,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J02_NicknameRegistersAndOpensSelection()
+        public void NicknameRegistersAndOpensSelection()
         {
             ToCharacterScene();
             Assert.Equal("닉네임 등록", Text("Title"));
@@ -50,7 +50,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J03_GenderSwitchSavesSetupsThatSurviveRestart()
+        public void GenderSwitchSavesSetupsThatSurviveRestart()
         {
             ToCharacterScene();
             Nickname();
@@ -72,7 +72,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J04_EnterConnectsLoadsAndJoinsTheScenesRoom()
+        public void EnterConnectsLoadsAndJoinsTheScenesRoom()
         {
             ToCharacterScene();
             Nickname();
@@ -103,7 +103,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J05_PawnSpawnsNearStartWithOwnersLookAndTheHud()
+        public void PawnSpawnsNearStartWithOwnersLookAndTheHud()
         {
             ToCharacterScene();
             Nickname();
@@ -122,7 +122,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J06_MovesRelativeToCameraRunsAndStopsForUi()
+        public void MovesRelativeToCameraRunsAndStopsForUi()
         {
             ToStadium();
             var p = Pos;
@@ -143,7 +143,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J07_EmotesSetSocialUntilTheStateEnds()
+        public void EmotesSetSocialUntilTheStateEnds()
         {
             ToStadium();
             Do("press 3");
@@ -160,7 +160,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J08_ChatSendsByRpcScrollsAndFades()
+        public void ChatSendsByRpcScrollsAndFades()
         {
             ToStadium();
             Do("wait 6.1");
@@ -181,7 +181,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J09_AltFreesTheCursorAndHoldsTheChat()
+        public void AltFreesTheCursorAndHoldsTheChat()
         {
             ToStadium();
             Do("down alt");
@@ -201,7 +201,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J10_F1TogglesHelpAndUiMode()
+        public void F1TogglesHelpAndUiMode()
         {
             ToStadium();
             Do("press f1");
@@ -215,7 +215,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J11_MuteToggleDrivesTheMixer()
+        public void MuteToggleDrivesTheMixer()
         {
             ToStadium();
             Assert.True(Active("MuteOff") && !Active("MuteOn"));
@@ -232,7 +232,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J12_ExitViewCancelsToThePreviousModeOrQuits()
+        public void ExitViewCancelsToThePreviousModeOrQuits()
         {
             ToStadium();
             Do("click ExitButton");
@@ -247,7 +247,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J13_TabButtonsSwitchTheirViews()
+        public void TabButtonsSwitchTheirViews()
         {
             ToStadium();
             Assert.True(Active("ChatPanel") && !Active("MotionPanel"));
@@ -258,7 +258,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_BillboardToastsZoomsAndSwitchesOff()
+        public void BillboardToastsZoomsAndSwitchesOff()
         {
             ToStadium();
             var board = C<Collider>("Billboard");
@@ -300,7 +300,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_ScheduledStreamShowsInTheWebView()
+        public void ScheduledStreamShowsInTheWebView()
         {
             var now = DateTime.Now;
             ToStadium(Serve($"{now.AddHours(-1):s}\r\n{now.AddHours(1):s}\r\nhttps://stream.example/live\r\n"));
@@ -312,7 +312,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_PortalAsksThenTravelsAndSavesTheWayBack()
+        public void PortalAsksThenTravelsAndSavesTheWayBack()
         {
             ToStadium();
             Do("down a", "wait 6", "up a");
@@ -333,7 +333,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_InfoDeskColliderFollowsPlayerDistance()
+        public void InfoDeskColliderFollowsPlayerDistance()
         {
             ToStadium();
             var desk = C<Collider>("InfoDesk");
@@ -351,7 +351,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J18_HallChatTurnsUiModeOnAndEscapesTags()
+        public void HallChatTurnsUiModeOnAndEscapesTags()
         {
             ToHall();
             Do("press enter");
@@ -364,7 +364,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J19_LoadingSceneUnloadsTheRestLoadsTheNextAndFadesOut()
+        public void LoadingSceneUnloadsTheRestLoadsTheNextAndFadesOut()
         {
             Start("", "Loading", "CharacterScene");
             Do("wait 0.5");

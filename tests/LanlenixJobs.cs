@@ -10,7 +10,7 @@ namespace Tests
     public class LanlenixJobs : Drive
     {
         [Fact]
-        public void J20_EntryJoinsTheRoomInPlaceAndSpawnsScaled()
+        public void EntryJoinsTheRoomInPlaceAndSpawnsScaled()
         {
             Start("", "LanlenixDay");
             Assert.True(Active("NicknameView"));
@@ -31,7 +31,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J21_ChairPromptsFacesCameraAndSeats()
+        public void ChairPromptsFacesCameraAndSeats()
         {
             ToLanlenix();
             Assert.True(C<Animator>("SittingNPC").GetBool("Sitting"));
@@ -55,7 +55,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J22_SeatedZoomAndCancelThenExit()
+        public void SeatedZoomAndCancelThenExit()
         {
             ToLanlenix();
             ToChair();
